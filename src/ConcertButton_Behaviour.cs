@@ -8,6 +8,7 @@ using UnityEngine.EventSystems;
 using DarkTonic.MasterAudio;
 using DG.Tweening;
 using Entity;
+using Color = UnityEngine.Color;
 
 [RequireComponent(typeof(Button))]
 

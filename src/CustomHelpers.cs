@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Entity;
+using Color = UnityEngine.Color;
 
 /// <summary>
 /// One shared System.Random so repeated shuffles within the same tick do not reuse one time-based

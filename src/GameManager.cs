@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Entity;
+using Color = UnityEngine.Color;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 using DarkTonic.MasterAudio;
 using DG.Tweening;
 using Entity;
+using Color = UnityEngine.Color;
 
 
 [RequireComponent(typeof(AudioSource))]

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using Entity;
+using Color = UnityEngine.Color;
 
 
 public class PopupBox_Behaviour : MonoBehaviour 

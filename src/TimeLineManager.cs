@@ -326,7 +326,7 @@ public class TimeLineManager : MonoBehaviour {
 
             if (chord.Count > 0)
             {
-                float startTime = chord[0].StartTime;
+                float startTime = (float)chord[0].StartTime;
 
                 GameObject timelineContainer = new GameObject();
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Globalization;
 using Entity;
+using Color = UnityEngine.Color;
 using System.Xml.Serialization;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
