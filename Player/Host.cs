@@ -75,8 +75,10 @@ public static class Host
 
     static void Act(string[] w, Func<GameObject, bool> action)
     {
-        var targets = UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Where(t => t.name == w[1]).Select(t => t.gameObject).ToList();
-        if (!targets.Any(action)) Engine.Print("Nothing to " + w[0] + " named " + w[1]);
+        // A name to click or tap may hold spaces (the carousel's "0 - ConcertButton-1"): it is the rest of the line.
+        string name = w[0] == "click" || w[0] == "tap" ? string.Join(' ', w.Skip(1)) : w[1];
+        var targets = UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Where(t => t.name == name).Select(t => t.gameObject).ToList();
+        if (!targets.Any(action)) Engine.Print("Nothing to " + w[0] + " named " + name);
         Engine.RunFrame(0);
     }
 

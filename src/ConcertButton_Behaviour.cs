@@ -261,6 +261,7 @@ public class ConcertButton_Behaviour : MonoBehaviour , ICircularScrollable
 						);
 						cs.PurchaseBox.SOURCE="MENU_TRACK_"+concertData.ConcertId;
 						cs.PurchaseBox.ImagePreview=concertData.ImagePreview;
+						cs.PurchaseBox.VideoPreview=concertData.VideoPreview;
 						cs.PurchaseBox.purchaseParams=concertData.paramInAppPurchase;
 						cs.PurchaseBox.OnPurchaseBoxDelegate=OnPurchaseBoxRequired;
 						cs.PurchaseBox.ShowPopup();

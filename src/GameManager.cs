@@ -49,7 +49,7 @@ public class GameManager: MonoBehaviour
 
     bool                        _isDemoMode;
     
-    List<KeyCode>               listeningKeyCodes;
+    List<KeyCode>               listeningKeyCodes = new List<KeyCode>();
 	
 	
     //*
@@ -200,6 +200,7 @@ public class GameManager: MonoBehaviour
                 buttonObject.AddComponent<Button>();
 
                 instrumentButtonsMap.Add(thisSoundItem.Id,buttonObject.GetComponent<Button>());
+                listeningKeyCodes.Add(thisSoundItem.KeyCode());
 
                 //  touch events (mobile)
                 EventTrigger trigger = buttonObject.AddComponent<EventTrigger>();
@@ -329,7 +330,12 @@ public class GameManager: MonoBehaviour
     }
 
 	// Update is called once per frame
-	void Update () {}
+	void Update () {
+        //  a pad button or keyboard key of the instrument acts as the tap on its touch button
+        foreach(SoundItem soundItem in Global.Get().currentInstrument.SoundsDictionary)
+            if(listeningKeyCodes.Contains(soundItem.KeyCode()) && CombinedInputManager.isGameButtonDown(soundItem.KeyId))
+                instrumentButtonsMap[soundItem.Id].GetComponent<EventTrigger>().OnPointerDown(new PointerEventData(EventSystem.current));
+    }
     
     
     public void playIntroAudio(AudioClip introClip, float delay)

@@ -10,6 +10,7 @@ public class InstrumentSelectionManager : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
+		listenConcertButton.onClick.AddListener (() => Global.Get ().playConcert (Global.Get ().currentConcert.ConcertId));
 	}
 
 	// Update is called once per frame
@@ -18,6 +19,7 @@ public class InstrumentSelectionManager : MonoBehaviour
 		if (CombinedInputManager.isBackButton ()) {
 			PrevScene ();
 		}
+		if (CombinedInputManager.isPlayConcertButton ()) listenConcertButton.onClick.Invoke ();
 	}
 
 	/// <summary>

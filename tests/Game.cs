@@ -2,9 +2,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Analytics;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
@@ -20,6 +22,11 @@ public static class Game
     public static void Boot(bool tutorialCompleted = true)
     {
         PlayerPrefs.SetInt("TutorialCompleted", tutorialCompleted ? 1 : -1);
+        // The store controller is kept in statics: without this a new boot's PurchaseManager thinks it is
+        // initialised and the store answers the old, destroyed one.
+        foreach (var f in new[] { "m_StoreController", "m_StoreExtensionProvider" })
+            typeof(PurchaseManager).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        UnityPurchasing.ResetForTests();
         Host.Boot();
         global::Global.Get().resetGameProgresses();
         Analytics.Events.Clear();

@@ -77,7 +77,7 @@ namespace UnityEngine.Events
 namespace UnityEngine.EventSystems
 {
     public class BaseEventData { }
-    public class PointerEventData : BaseEventData { public Vector2 delta; }
+    public class PointerEventData : BaseEventData { public Vector2 delta; public PointerEventData() { } public PointerEventData(EventSystem eventSystem) { } }
     public class AxisEventData : BaseEventData { public Vector2 moveVector; }
 
     public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }
@@ -91,6 +91,7 @@ namespace UnityEngine.EventSystems
         public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
         public class Entry { public EventTriggerType eventID; public TriggerEvent callback = new TriggerEvent(); }
         public List<Entry> triggers = new List<Entry>();
+        public virtual void OnPointerDown(PointerEventData eventData) { foreach (var e in triggers.Where(e => e.eventID == EventTriggerType.PointerDown).ToList()) e.callback.Invoke(eventData); }
     }
 
     public class EventSystem : MonoBehaviour
