@@ -175,7 +175,8 @@ public class SelectionTests
         Assert.False(store.isLockedItem(new List<string>()));
         Assert.True(store.isLockedItem("concert_3"));
         Assert.True(store.isLockedItem(both));
-        PlayerPrefs.SetInt("all_concerts", 1);
+        UnityPurchasing.ApprovePurchases(true);
+        store.BuyProductForParam("all_concerts");
         Assert.True(store.isLockedItem("concert_3"));
         Assert.False(store.isLockedItem(both));
         PlayerPrefs.SetInt("all_concerts", 0);
