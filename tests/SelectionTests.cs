@@ -68,6 +68,9 @@ public class SelectionTests
     public void PickerShowsSavedStarsPlaysThePreviewAndStartsTheClickedInstrument()
     {
         Carousel((1, 1, 10), (1, 2, 75));
+        var badge = Item(1).badgeBox;
+        Assert.True(badge.gameObject.activeSelf);
+        Assert.Equal(new[] { "star_full", "star_full", "star_empty" }, badge.stars.Select(s => s.sprite.name));
         Game.Do("click 0 - ConcertButton-1");
         Assert.True(Game.Sent("SELECTED_TRACK") && Game.Sent("ENTERED_TRACK"));
         Game.Do("wait 2");
