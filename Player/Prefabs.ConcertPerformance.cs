@@ -12,8 +12,8 @@ public static partial class Prefabs
         var go = Obj("ConcertPerformanceContainer", null, 0, 0, 2048, 1536);
         var manager = Obj("ConcertPerformanceManager", go.transform).AddComponent<ConcertPerformanceManager>();
         go.AddComponent<ConcertPerformanceContainer_Behaviour>().manager = manager;
-        manager.BackgroundColor = Img("BackgroundColor", go.transform, 0, 0, 2048, 1536);
-        manager.BackgroundImage = Img("BackgroundImage", go.transform, 0, 0, 2048, 1536);
+        manager.BackgroundColor = FullScreen("BackgroundColor", go.transform);
+        manager.BackgroundImage = FullScreen("BackgroundImage", go.transform);
         manager.AnimationsArea = (RectTransform)Obj("AnimationsArea", go.transform, 0, 0, 2048, 1536).transform;
         return go;
     }

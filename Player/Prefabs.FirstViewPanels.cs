@@ -51,7 +51,7 @@ public static partial class Prefabs
 
     static SettingsManager Settings(Transform root, FirstViewManager manager)
     {
-        var panel = Img("SettingsPanel", root, 0, 0, 2048, 1536);
+        var panel = FullScreen("SettingsPanel", root);
         panel.color = Color.clear;
         panel.transform.localScale = Vector3.zero;
         var s = panel.gameObject.AddComponent<SettingsManager>();

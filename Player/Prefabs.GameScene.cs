@@ -21,8 +21,8 @@ public static partial class Prefabs
         var go = Obj("GameSceneContainer", null, 0, 0, 2048, 1536);
         var gm = Obj("GameManager", go.transform).AddComponent<GameManager>();
         go.AddComponent<GameSceneContainer_Behaviour>().manager = gm;
-        gm.BackgroundColor = Img("BackgroundColor", go.transform, 0, 0, 2048, 1536);
-        gm.BackgroundImage = Img("BackgroundImage", go.transform, 0, 0, 2048, 1536);
+        gm.BackgroundColor = FullScreen("BackgroundColor", go.transform);
+        gm.BackgroundImage = FullScreen("BackgroundImage", go.transform);
         gm.GameArea = (RectTransform)Obj("GameArea", go.transform, 0, 0, 2048, 1536).transform;
         gm.supportImages = new List<GameObject>();
         gm.instrumentAnimations = new List<SpineAnimation_Behaviour>();
@@ -38,7 +38,7 @@ public static partial class Prefabs
         timeline.endRegion = (RectTransform)Obj("EndRegion", timeline.timelineRegion, -600, 0, 100, 200).transform;
         timeline.noteRect = (RectTransform)((GameObject)Resources.Load("Prefabs/Note")).transform;
         Image Hidden(Image i) { i.gameObject.SetActive(false); return i; }
-        gm.TutorialOverlays = new List<Image> { Hidden(Img("TutorialOverlay", gm.GameArea, 0, 0, 2048, 1536)) };
+        gm.TutorialOverlays = new List<Image> { Hidden(FullScreen("TutorialOverlay", gm.GameArea)) };
         gm.TutorialOverlays[0].color = new Color(1, 1, 1, 0.7f);
 
         // One note per level, lit when it is passed; the board is centred for the level count.
@@ -71,14 +71,14 @@ public static partial class Prefabs
         gm.skipDemoButton.transform.localPosition = new Vector3(880, 650, 0);
         Txt("Text", gm.skipDemoButton.transform, "Skip");
 
-        gm.PauseOverlay = Img("PauseOverlay", go.transform, 0, 0, 2048, 1536).gameObject;
+        gm.PauseOverlay = FullScreen("PauseOverlay", go.transform).gameObject;
         Txt("PauseTitle", gm.PauseOverlay.transform, "Pause", 0, 300).gameObject.AddComponent<LocalizedText>().Key = "pause";
         string[] pauseButtons = { "ResumeButton", "togglePauseGame", "RestartButton", "RestartGame", "HomeButton", "HomeScene", "BackButton", "PrevScene" };
         for (int i = 0; i < pauseButtons.Length; i += 2)
             Btn(pauseButtons[i], gm.PauseOverlay.transform, gm, pauseButtons[i + 1]).transform.localPosition = new Vector3(-450 + i * 150, 0, 0);
         gm.PauseOverlay.SetActive(false);
 
-        gm.CountDownOverlay = Img("CountDownOverlay", go.transform, 0, 0, 2048, 1536).gameObject.AddComponent<Countdown_Behaviour>();
+        gm.CountDownOverlay = FullScreen("CountDownOverlay", go.transform).gameObject.AddComponent<Countdown_Behaviour>();
         gm.CountDownOverlay.CountdownText = Txt("CountdownText", gm.CountDownOverlay.transform, "3");
         gm.CountDownOverlay.gameObject.SetActive(false);
         return go;
@@ -86,7 +86,7 @@ public static partial class Prefabs
 
     static GameObject GratificationsPanel()
     {
-        var panel = Img("GratificationsPanel", null, 0, 0, 2048, 1536);
+        var panel = FullScreen("GratificationsPanel", null);
         panel.color = Color.clear;
         var g = panel.gameObject.AddComponent<GratificationsManager>();
         g.InstrumentGratificationsBox = (RectTransform)Img("InstrumentBox", panel.transform, 0, 0, 900, 700).transform;

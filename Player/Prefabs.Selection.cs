@@ -21,7 +21,7 @@ public static partial class Prefabs
 
     static Image Backdrop(string name, Transform parent)
     {
-        var img = Img(name, parent, 0, 0, 2048, 1536);
+        var img = FullScreen(name, parent);
         img.color = Color.clear;
         img.transform.localScale = Vector3.zero;
         return img;

@@ -1,6 +1,5 @@
-// Stand-in for DOTween (DG.Tweening): the ease curves (DG.Tweening.Core) and the shortest-angle
-// option of RotateMode.Fast (DG.Tweening.Plugins.Options). Both namespaces need a type so that
-// `using` them from the game assembly compiles; the scripts import them and use nothing else.
+// Stand-in for DOTween (DG.Tweening): the ease curves (DG.Tweening.Core). DG.Tweening.Plugins.Options,
+// which the scripts import and use nothing from, holds one marker type so that the `using` compiles.
 using System;
 
 namespace DG.Tweening.Core
@@ -59,22 +58,4 @@ namespace DG.Tweening.Core
     }
 }
 
-namespace DG.Tweening.Plugins.Options
-{
-    internal static class AngleOptions
-    {
-        // RotateMode.Fast: each euler angle turns the short way (at most 180 degrees).
-        internal static float[] ShortestEnd(float[] from, float[] to)
-        {
-            var end = new float[to.Length];
-            for (int i = 0; i < to.Length; i++)
-            {
-                float delta = (to[i] - from[i]) % 360f;
-                if (delta > 180f) delta -= 360f;
-                if (delta <= -180f) delta += 360f;
-                end[i] = from[i] + delta;
-            }
-            return end;
-        }
-    }
-}
+namespace DG.Tweening.Plugins.Options { internal static class NamespaceMarker { } }

@@ -9,11 +9,6 @@ namespace DG.Tweening
     {
         static float[] V3(Vector3 v) => new[] { v.x, v.y, v.z };
         static Vector3 V3(float[] a) => new Vector3(a[0], a[1], a[2]);
-        static float[] Snap(float[] a, bool snapping)
-        {
-            if (snapping) for (int i = 0; i < a.Length; i++) a[i] = (float)System.Math.Round(a[i]);
-            return a;
-        }
 
         public static Tweener DOScale(this Transform t, Vector3 endValue, float duration) =>
             new Tweener(t, () => V3(t.localScale), a => t.localScale = V3(a), V3(endValue), duration);
@@ -22,22 +17,22 @@ namespace DG.Tweening
             t.DOScale(new Vector3(endValue, endValue, endValue), duration);
 
         public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) =>
-            new Tweener(t, () => V3(t.localPosition), a => t.localPosition = V3(Snap(a, snapping)), V3(endValue), duration);
+            new Tweener(t, () => V3(t.localPosition), a => t.localPosition = V3(a), V3(endValue), duration);
 
         public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false) =>
             new Tweener(t, () => new[] { t.localPosition.x },
-                a => { var p = t.localPosition; p.x = Snap(a, snapping)[0]; t.localPosition = p; }, new[] { endValue }, duration);
+                a => { var p = t.localPosition; p.x = a[0]; t.localPosition = p; }, new[] { endValue }, duration);
 
         public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration, bool snapping = false) =>
             new Tweener(t, () => new[] { t.localPosition.y },
-                a => { var p = t.localPosition; p.y = Snap(a, snapping)[0]; t.localPosition = p; }, new[] { endValue }, duration);
+                a => { var p = t.localPosition; p.y = a[0]; t.localPosition = p; }, new[] { endValue }, duration);
 
         public static Tweener DOLocalRotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
-            new Tweener(t, () => V3(t.localEulerAngles), a => t.localRotation = Quaternion.Euler(V3(a)), V3(endValue), duration, true);
+            new Tweener(t, () => V3(t.localEulerAngles), a => t.localRotation = Quaternion.Euler(V3(a)), V3(endValue), duration);
 
         public static Tweener DOSizeDelta(this RectTransform t, Vector2 endValue, float duration, bool snapping = false) =>
             new Tweener(t, () => new[] { t.sizeDelta.x, t.sizeDelta.y },
-                a => { Snap(a, snapping); t.sizeDelta = new Vector2(a[0], a[1]); }, new[] { endValue.x, endValue.y }, duration);
+                a => t.sizeDelta = new Vector2(a[0], a[1]), new[] { endValue.x, endValue.y }, duration);
 
         public static Tweener DOColor(this Graphic g, Color endValue, float duration) =>
             new Tweener(g, () => new[] { g.color.r, g.color.g, g.color.b, g.color.a },

@@ -72,21 +72,16 @@ namespace DG.Tweening
     {
         readonly Func<float[]> get;
         readonly Action<float[]> set;
-        internal readonly bool shortestAngles;
         float[] from, to;
         float pos;
         int loopsDone;
 
-        internal Tweener(UnityEngine.Object target, Func<float[]> get, Action<float[]> set, float[] to, float duration, bool shortestAngles = false)
+        internal Tweener(UnityEngine.Object target, Func<float[]> get, Action<float[]> set, float[] to, float duration)
         {
-            this.target = target; this.get = get; this.set = set; this.to = to; this.duration = duration; this.shortestAngles = shortestAngles;
+            this.target = target; this.get = get; this.set = set; this.to = to; this.duration = duration;
         }
 
-        internal override void Startup()
-        {
-            from = get();
-            if (shortestAngles) to = Plugins.Options.AngleOptions.ShortestEnd(from, to);
-        }
+        internal override void Startup() { from = get(); }
 
         internal override float Advance(float dt)
         {
@@ -171,16 +166,6 @@ namespace DG.Tweening
             Complete();
             return dt;
         }
-
-        public override void Restart(bool includeDelay = true)
-        {
-            if (killed) return;
-            base.Restart(includeDelay);
-            index = 0;
-            for (int i = items.Count - 1; i >= 0; i--) items[i].Restart(false);
-        }
-
-        public override void PlayBackwards() => throw new NotSupportedException("Sequence.PlayBackwards: not used by the game");
     }
 
     public static class DOTween

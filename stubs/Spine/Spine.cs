@@ -17,9 +17,6 @@ public class SkeletonDataAsset : ScriptableObject
 
 public class TrackEntry
 {
-    public int TrackIndex { get; internal set; }
-    public string AnimationName { get; internal set; }
-    public bool Loop { get; internal set; }
     public float TimeScale { get; set; } = 1;
 }
 
@@ -29,7 +26,7 @@ public class AnimationState
 
     public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
     {
-        return tracks[trackIndex] = new TrackEntry { TrackIndex = trackIndex, AnimationName = animationName, Loop = loop };
+        return tracks[trackIndex] = new TrackEntry();
     }
 
     public TrackEntry GetCurrent(int trackIndex) => tracks.TryGetValue(trackIndex, out var e) ? e : null;

@@ -145,7 +145,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Transform parent { get => parentT; set => SetParent(value); }
         public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
         public Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
         public Vector3 position
         {
@@ -173,7 +172,6 @@ namespace UnityEngine
         }
         public void SetAsFirstSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Insert(0, this); } }
         public void SetAsLastSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Add(this); } }
-        public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
         public void Rotate(Vector3 euler) => localEulerAngles = localEulerAngles + euler;
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
@@ -184,7 +182,6 @@ namespace UnityEngine
         public Vector2 sizeDelta;
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
         public Vector2 offsetMin, offsetMax;
     }
 

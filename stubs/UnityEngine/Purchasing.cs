@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable, NonConsumable }
     public enum PurchaseProcessingResult { Complete, Pending }
     public enum PurchaseFailureReason { PaymentDeclined }
     public enum InitializationFailureReason { NoProductsAvailable }
@@ -76,9 +76,9 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
-        // Records for tests: ids of the products handed to Initialize, of every purchase asked,
-        // and of the purchases approved (RestoreTransactions hands the approved ones back).
-        public static readonly List<string> InitializedProducts = new List<string>(), PurchasesAsked = new List<string>(), Approved = new List<string>();
+        // Records for tests: ids of every purchase asked, and of the purchases approved
+        // (RestoreTransactions hands the approved ones back).
+        public static readonly List<string> PurchasesAsked = new List<string>(), Approved = new List<string>();
         internal static readonly Dictionary<string, string> prices = new Dictionary<string, string>();
         static bool approve;
 
@@ -89,14 +89,13 @@ namespace UnityEngine.Purchasing
         // For tests only: forgets the records, the prices and the approval.
         public static void ResetForTests()
         {
-            InitializedProducts.Clear(); PurchasesAsked.Clear(); Approved.Clear(); prices.Clear(); approve = false;
+            PurchasesAsked.Clear(); Approved.Clear(); prices.Clear(); approve = false;
         }
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var s = new Store { listener = listener };
             s.products.all.AddRange(builder.products);
-            foreach (var p in builder.products) InitializedProducts.Add(p.definition.id);
             if (s.products.all.Count == 0) listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
             else listener.OnInitialized(s, s);
         }

@@ -16,13 +16,11 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         internal static void Advance(float seconds)
         {
             unscaledDeltaTime = seconds;
             deltaTime = seconds * timeScale;
             time += deltaTime;
-            unscaledTime += seconds;
         }
     }
 
@@ -193,7 +191,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        public bool playOnAwake;
         float delay = -1, elapsed;
         bool paused;
         internal static readonly List<AudioSource> playing = new List<AudioSource>();
