@@ -1,5 +1,5 @@
 // Stand-in for DOTween (DG.Tweening): the shortcut extension methods the scripts call
-// (Transform, RectTransform, Graphic) and DOPause on a target.
+// (Transform, RectTransform, Graphic) and DOPause and DOKill on a target.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -40,5 +40,8 @@ namespace DG.Tweening
 
         // Pauses every playing tween of this target (and sequences that drive one); returns how many.
         public static int DOPause(this Component target) => DOTween.PauseTarget(target);
+
+        // Kills every tween of this target (and sequences that drive one); returns how many.
+        public static int DOKill(this Component target) => DOTween.KillTarget(target);
     }
 }

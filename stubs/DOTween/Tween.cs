@@ -194,13 +194,22 @@ namespace DG.Tweening
             tweens.Clear();
         }
 
+        // The live tweens of this target, with the sequences that drive one.
+        static List<Tween> Of(UnityEngine.Object obj) =>
+            tweens.FindAll(t => !t.killed && !t.sequenced && (ReferenceEquals(t.target, obj) || (t is Sequence s && s.Drives(obj))));
+
         internal static int PauseTarget(UnityEngine.Object obj)
         {
-            int n = 0;
-            foreach (var t in tweens)
-                if (!t.killed && !t.sequenced && t.playing && (ReferenceEquals(t.target, obj) || (t is Sequence s && s.Drives(obj))))
-                { t.playing = false; n++; }
-            return n;
+            var playing = Of(obj).FindAll(t => t.playing);
+            foreach (var t in playing) t.playing = false;
+            return playing.Count;
+        }
+
+        internal static int KillTarget(UnityEngine.Object obj)
+        {
+            var all = Of(obj);
+            foreach (var t in all) t.killed = true;
+            return all.Count;
         }
     }
 
@@ -218,5 +227,11 @@ namespace DG.Tweening
         public static T SetUpdate<T>(this T t, UpdateType updateType, bool isIndependentUpdate) where T : Tween { t.unscaled = isIndependentUpdate; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
         public static T Pause<T>(this T t) where T : Tween { if (!t.killed) t.playing = false; return t; }
+    }
+
+    public static class TweenExtensions
+    {
+        // A killed tween is dropped without completing.
+        public static void Kill(this Tween t) { t.killed = true; }
     }
 }
