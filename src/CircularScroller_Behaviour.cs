@@ -26,8 +26,9 @@ public class CircularScroller_Behaviour : MonoBehaviour, IBeginDragHandler, IDra
     public RectTransform Cursor;
     public RectTransform OriginalItemStorage;
 
-    private List<MonoBehaviour> originalItems;
-    private List<CircularScrollItem_Behaviour> visibleItems;
+    // Made with the scroller, so items can be added before its Start runs.
+    private List<MonoBehaviour> originalItems = new List<MonoBehaviour>();
+    private List<CircularScrollItem_Behaviour> visibleItems = new List<CircularScrollItem_Behaviour>();
 
     private int _originalItemIndex;
     private int _currentItemIndex;
@@ -55,8 +56,6 @@ public class CircularScroller_Behaviour : MonoBehaviour, IBeginDragHandler, IDra
     void Start()
     {
         Debug.Log("Start Scroller");
-        originalItems = new List<MonoBehaviour>();
-        visibleItems = new List<CircularScrollItem_Behaviour>();
     }
 
     void Update()
@@ -77,14 +76,17 @@ public class CircularScroller_Behaviour : MonoBehaviour, IBeginDragHandler, IDra
     }
 
     /// <summary>
-    /// Clones the stored items _listRepetitions times into Content, lays them out at 450 spacing
-    /// around the start index, then destroys the originals. Needs at least one item added with
-    /// AddItem, because originalItems[0] is read.
+    /// Destroys the clones of an earlier load, clones the stored items _listRepetitions times into
+    /// Content, lays them out at 450 spacing around the start index, then destroys the originals.
+    /// Needs at least one item added with AddItem, because originalItems[0] is read.
     /// </summary>
     public void ReloadData(int initFromPosition = 0)
     {
         Debug.Log("ReloadData");
         ScrollingEnabled = false;
+        foreach(CircularScrollItem_Behaviour item in visibleItems) {
+            Destroy(item.gameObject);
+        }
         visibleItems = new List<CircularScrollItem_Behaviour>();
 
         // With one repetition this is 0, so the start item is initFromPosition itself. Example: 3

@@ -562,11 +562,12 @@ public class GameManager: MonoBehaviour
 
         Note_Behaviour[] notes = notesContainer.GetComponentsInChildren<Note_Behaviour>();
         foreach(Note_Behaviour thisNote in notes){
-            // Each of the three maps must have an entry for this note's Id, or the lookup throws;
-            // a sound with no Button has no entry in instrumentButtonsMap.
+            // Every sound has a key image and an animation; a sound with no Button has no entry in
+            // instrumentButtonsMap, so it gets no raised button and no hand.
             instrumentKeyImageMap[thisNote.soundItem.Id].transform.SetAsLastSibling();
             instrumentAnimationsMap[thisNote.soundItem.Id].transform.SetAsLastSibling();
-            instrumentButtonsMap[thisNote.soundItem.Id].transform.SetAsLastSibling();
+            if(instrumentButtonsMap.ContainsKey(thisNote.soundItem.Id))
+                instrumentButtonsMap[thisNote.soundItem.Id].transform.SetAsLastSibling();
 
             //  make the note pulse like a heartbeat:
             thisNote.GetComponent<RectTransform>().DOScale(Vector3.one*1.3f,0.6f).
@@ -589,6 +590,8 @@ public class GameManager: MonoBehaviour
                 TutorialHand.GetComponent<RectTransform>().sizeDelta = Vector2.one*300f;
                 TutorialHand.raycastTarget = false;
             }
+            if(!instrumentButtonsMap.ContainsKey(thisNote.soundItem.Id))
+                continue;
             TutorialHand.transform.SetParent(instrumentButtonsMap[thisNote.soundItem.Id].transform);
             TutorialHand.GetComponent<RectTransform>().localScale = Vector3.one;
             // Starting at Y -110 and yoyoing to -130 makes the hand bob 20 units over the key.

@@ -54,6 +54,9 @@ public class PurchaseBox_Behaviour : MonoBehaviour {
 
 			if(PurchaseButtons != null){
 				foreach (PurchaseButton_Behaviour p in PurchaseButtons) {
+					// Start subscribed the box once; removing first keeps it at one, so a later
+					// purchase from this box reports here once.
+					p.OnPurchaseDone -= PurchaseCallback;
 					p.OnPurchaseDone += PurchaseCallback;
 				}
 			}

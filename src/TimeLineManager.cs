@@ -171,8 +171,8 @@ public class TimeLineManager : MonoBehaviour {
 
     void resetTimeline(bool resetChords = true)
     {
-        // Stops pending chord schedules and tweening callbacks before the objects they touch are
-        // destroyed.
+        // Stops pending chord schedules, and below the containers' moves with their callbacks,
+        // before the objects they touch are destroyed.
         this.StopAllCoroutines();
 
         if(this.ontheFlyNotes != null)
@@ -199,6 +199,7 @@ public class TimeLineManager : MonoBehaviour {
             {
                 if (chord != null && chord.gameObject != null)
                 {
+                    chord.transform.DOKill();
                     Destroy(chord.gameObject);
                 }
             }

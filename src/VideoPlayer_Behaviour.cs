@@ -18,7 +18,8 @@ public class VideoPlayer_Behaviour : MonoBehaviour {
 	private bool _readyToPlay = false;
 
 	/// <summary>
-	/// When true, the video starts as soon as it is ready; Start overwrites this with autoPlay.
+	/// When true, the video starts as soon as it is ready; Awake sets it to autoPlay, so a
+	/// StartVideo made before Start is kept.
 	/// </summary>
 	private bool _playWhenReady = true;
 
@@ -62,14 +63,11 @@ public class VideoPlayer_Behaviour : MonoBehaviour {
 			LoadVideo ();
 		}
 
-		// Runs after any load started above, so an early ready event still sees the previous
-		// value.
-		_playWhenReady = autoPlay;
-
 	}
 
 	void Awake(){
 		_mp = GetComponent<DisplayUGUI> ()._mediaPlayer;
+		_playWhenReady = autoPlay;
 	}
 
 	void LoadVideo(){

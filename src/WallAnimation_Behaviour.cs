@@ -80,6 +80,8 @@ public class WallAnimation_Behaviour : MonoBehaviour {
 	/// </summary>
 	public void WallClose(OnWallAnimationEnded callback){
         Debug.Log("WallClose");
+        // The earlier call's wait is stopped, so only this callback runs, once.
+        StopAllCoroutines();
         OnWallAnimationEndedDelegate = callback;
 
 		Yellow.enabled = true;
@@ -112,6 +114,8 @@ public class WallAnimation_Behaviour : MonoBehaviour {
 	/// </summary>
 	public void WallOpen(OnWallAnimationEnded callback){
         Debug.Log("WallOpen");
+        // The earlier call's wait is stopped, so only this callback runs, once.
+        StopAllCoroutines();
         OnWallAnimationEndedDelegate = callback;
 
 		Yellow.GetComponent<RectTransform> ().localPosition = Yellow_InPos;
@@ -139,8 +143,8 @@ public class WallAnimation_Behaviour : MonoBehaviour {
 
 
     /// <summary>
-    /// Reads the field when the delay ends, so a newer WallClose or WallOpen call in between
-    /// changes which callback runs, and an earlier coroutine may call it too soon.
+    /// Reads the field when the delay ends; a newer WallClose or WallOpen call stops this wait
+    /// first.
     /// </summary>
     IEnumerator InvokeDelegate(float delay){
         yield return new WaitForSeconds(delay);

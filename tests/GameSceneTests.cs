@@ -178,4 +178,18 @@ public class GameSceneTests
         Game.Do("wait 4");
         Assert.True(Object.FindObjectOfType<FirstViewManager>().startButton.gameObject.activeInHierarchy);
     }
+
+    [Fact]
+    public void TutorialOnASoundWithNoTouchButtonStillStopsTimeUntilATap()
+    {
+        Game.Boot(tutorialCompleted: false);
+        global::Global.Get().Body.Concerts[0].ListOfInstruments[1].SoundsDictionary.Single(s => s.Id == "C4").Button = null;
+        Game.Do("wait 20");   // the first guided note is C4
+
+        Assert.Equal(0, Time.timeScale);
+        Assert.True(Object.FindObjectOfType<GameManager>().TutorialOverlays[0].gameObject.activeSelf);
+        Game.Do("tap touchButton_E4");
+        Assert.Equal(1, Time.timeScale);
+        Game.NoErrors();
+    }
 }

@@ -59,6 +59,18 @@ public class SelectionTests
         Assert.Equal(0, first.animatedObjects[0].AnimationState.GetCurrent(0).TimeScale);
         Assert.True(second.lockBox.gameObject.activeSelf);
 
+        // Items added before a scroller's Start are kept; a second load replaces the first one's items.
+        var item = Object.Instantiate(Resources.Load("Prefabs/ConcertButton") as GameObject);
+        item.GetComponent<ConcertButton_Behaviour>().InitWithData(G.Body.Concerts[0]);
+        var early = new GameObject("EarlyScroller").AddComponent<CircularScroller_Behaviour>();
+        early.OriginalItemStorage = (RectTransform)early.transform;
+        early.AddItem(Object.Instantiate(item), null, null);
+        Manager.Scroller.AddItem(item, null, null);
+        Game.Do("wait 0.02");
+        Manager.Scroller.ReloadData();
+        Game.Do("wait 2");
+        Assert.Equal(1, Manager.Scroller.Content.childCount);
+
         Game.Do("click BackButton", "wait 2");
         Assert.Equal("FirstViewContainer(Clone)", Container);
         Game.NoErrors();
@@ -161,6 +173,7 @@ public class SelectionTests
         Assert.True(Game.Sent("PURCHASE_COMPLETED"));
         Assert.Equal(1, PlayerPrefs.GetInt("concert_3"));
         Assert.Equal(Vector3.zero, box.transform.localScale);
+        Assert.Single(box.PurchaseButtons[0].OnPurchaseDone.GetInvocationList());
         Game.Do("click 2 - ConcertButton-3", "wait 2");
         Assert.Equal("InstrumentSelectionContainer(Clone)", Container);
         Assert.Equal(3, G.currentConcert.ConcertId);

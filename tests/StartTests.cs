@@ -27,6 +27,12 @@ public class StartTests
 
         Game.Do("key Space", "wait 2");
         Assert.Equal("ConcertSelectionContainer(Clone)", SceneLoader.Get().currentContainer.name);
+
+        int closed = 0, opened = 0;   // a newer wall call replaces the earlier one's callback
+        SceneLoader.Get().WallAnimation.WallClose(() => closed++);
+        SceneLoader.Get().WallAnimation.WallOpen(() => opened++);
+        Game.Do("wait 1");
+        Assert.Equal((0, 1), (closed, opened));
         Game.NoErrors();
     }
 
