@@ -179,6 +179,8 @@ public class ConcertButton_Behaviour : MonoBehaviour , ICircularScrollable
 
 	public void onFocusLost()
 	{
+		// Stops an unlock count-up, so it cannot show the lock box again on this unfocused button.
+		StopAllCoroutines();
 		lockBox.gameObject.SetActive(false);
 		badgeBox.gameObject.SetActive(false);
 		PurchaseButton.gameObject.SetActive(false);

@@ -19,7 +19,7 @@ public class ConcertPerformanceManager : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-    // Skipping also goes through back(), so it is recorded as a skipped concert.
+    // Skipping goes through back() with tracking, so it is recorded as a skipped concert.
     if(CombinedInputManager.isSkipButton()) {
       back();
     }
@@ -71,8 +71,8 @@ public class ConcertPerformanceManager : MonoBehaviour {
     }
     Global.Get().audioPlayer.playSFX(AudioPlayer.SFX_LIBRARY.GAME_SUCCESS);
     yield return new WaitForSeconds(5f);
-    // Natural completion also logs SKIPPED_FINAL_CONCERT, because track defaults to true.
-    back();
+    // Natural completion is not a skip, so it is not tracked.
+    back(false);
 
   }
   

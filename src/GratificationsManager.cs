@@ -73,6 +73,8 @@ public class GratificationsManager : MonoBehaviour
 			delegate {
 				Color tempColor = Color.black;
 				tempColor.a = 0.4f;
+				// next() hid the dim background; it is shown again to fade in behind the concert box.
+				gameObject.GetComponent<Image> ().enabled = true;
 				gameObject.GetComponent<Image> ().DOColor (tempColor, 0.2f).SetEase (Ease.InOutElastic, 5, 2);
 				playButton.Select ();
 			}

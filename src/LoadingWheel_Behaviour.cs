@@ -27,8 +27,7 @@ public class LoadingWheel_Behaviour : MonoBehaviour {
 	{
 		GetComponent<Image>().enabled=false;
 		Indicator.enabled=false;
-		// Pausing keeps the tween alive, so a later Activate starts a second looping tween on top
-		// of it.
-		Indicator.GetComponent<RectTransform>().DOPause();
+		// The looping tween is killed; a later Activate starts a new one.
+		Indicator.GetComponent<RectTransform>().DOKill();
 	}
 }

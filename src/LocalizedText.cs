@@ -38,11 +38,15 @@ public class LocalizedText : MonoBehaviour
 
 
 	/// <summary>
-	/// Waits until the end of the frame before fetching the translation again.
+	/// Waits until the end of the frame before fetching the translation again; as in Start, a null
+	/// key keeps the authored text.
 	/// </summary>
 	private IEnumerator UpdateTextPostponed()
 	{
 		yield return new WaitForEndOfFrame();
-		_textComponent.text=LocalizationManager.getInstance().getTranslationForIdLocalization(Key);
+		if(Key!=null)
+		{
+			_textComponent.text=LocalizationManager.getInstance().getTranslationForIdLocalization(Key);
+		}
 	}
 }

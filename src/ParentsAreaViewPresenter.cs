@@ -106,6 +106,8 @@ public class ParentsAreaViewPresenter : MonoBehaviour
 
     void OnDestroy()
     {
+        // The tween is never auto-killed, so it is killed with the presenter.
+        ParentsAreaTween.Kill();
     }
 
     public void onTapObj()

@@ -56,6 +56,10 @@ public class SceneLoader : MonoBehaviour {
 
 	public void launchContainer(string container)
 	{
+        // A launch while a switch is still under way is ignored, so no container is orphaned.
+        if (_isSwitching) return;
+        _isSwitching = true;
+
         // Prefab path is built from the name, so "Menu" loads Prefabs/Containers/MenuContainer; a
         // missing prefab makes Instantiate throw.
         GameObject newContainer = Instantiate(Resources.Load("Prefabs/Containers/" + container + "Container") as GameObject);
@@ -103,6 +107,7 @@ public class SceneLoader : MonoBehaviour {
         this.WallAnimation.WallOpen(null);
 
         this.nextContainer = null;
+        _isSwitching = false;
 
     }
 

@@ -123,7 +123,7 @@ public class PerformanceTests
         Assert.False(Game.Sent("SKIPPED_FINAL_CONCERT"));
 
         Game.Do("wait 7");
-        Assert.True(Game.Sent("SKIPPED_FINAL_CONCERT"));
+        Assert.False(Game.Sent("SKIPPED_FINAL_CONCERT"));
         Assert.Equal("ConcertSelectionContainer(Clone)", Container);
         Game.NoErrors();
     }
