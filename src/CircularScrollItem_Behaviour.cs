@@ -40,16 +40,16 @@ public class CircularScrollItem_Behaviour : MonoBehaviour {
 		if(scroller != null) {
 			// Positions are measured relative to the cursor, so all limits in ScrollerParams are
 			// offsets from the cursor's x.
-			float cursor_x_locatioon = scroller.Cursor.GetComponent<RectTransform>().localPosition.x;
+			float cursor_x_location = scroller.Cursor.GetComponent<RectTransform>().localPosition.x;
 
 			if(lastXposition <= -10000f) {
-				lastXposition = this.GetComponent<RectTransform>().localPosition.x - cursor_x_locatioon;
+				lastXposition = this.GetComponent<RectTransform>().localPosition.x - cursor_x_location;
 			}
 			// Exact float compare: any movement since last frame counts as "moving", and focus is
 			// only gained once the item has stopped.
-			if(this.GetComponent<RectTransform>().localPosition.x - cursor_x_locatioon != lastXposition) {
+			if(this.GetComponent<RectTransform>().localPosition.x - cursor_x_location != lastXposition) {
 
-				lastXposition = this.GetComponent<RectTransform>().localPosition.x - cursor_x_locatioon;
+				lastXposition = this.GetComponent<RectTransform>().localPosition.x - cursor_x_location;
 				// Movement invalidates the anchored position, so the next still frame may re-snap
 				// to the neighbour.
 				_checkAnchor = true;
@@ -98,7 +98,7 @@ public class CircularScrollItem_Behaviour : MonoBehaviour {
 			}
 			// Stored again after any wrap or anchor, so a move made by this frame's own logic is
 			// not seen as new movement next frame.
-			lastXposition = this.GetComponent<RectTransform>().localPosition.x - cursor_x_locatioon;
+			lastXposition = this.GetComponent<RectTransform>().localPosition.x - cursor_x_location;
 		}
 	}
 
@@ -107,7 +107,7 @@ public class CircularScrollItem_Behaviour : MonoBehaviour {
     /// offset from the last frame, not the current position.
     /// </summary>
     public void CheckPosition() {
-		float cursor_x_locatioon = scroller.Cursor.GetComponent<RectTransform>().localPosition.x;
+		float cursor_x_location = scroller.Cursor.GetComponent<RectTransform>().localPosition.x;
         
         if(isInFocus) {
             // Focus loss is checked before wrapping, so an item that is wrapped away first gives
@@ -147,7 +147,7 @@ public class CircularScrollItem_Behaviour : MonoBehaviour {
 			}
 
         }
-        lastXposition = this.GetComponent<RectTransform>().localPosition.x - cursor_x_locatioon;
+        lastXposition = this.GetComponent<RectTransform>().localPosition.x - cursor_x_location;
 	}
 
     public enum AnchorSide {

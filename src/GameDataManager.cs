@@ -68,13 +68,13 @@ public class GameDataManager {
 	/// or instruments are ignored.
 	/// </summary>
 	public void instrumentCompletedWithFinalScore (Concert concert, Instruments instrument, int finalScore) {
-		bool foundConert = false;
+		bool foundConcert = false;
 
-		for (int i = 0; i < GameData.Concerts.Count && !foundConert; i++) {
+		for (int i = 0; i < GameData.Concerts.Count && !foundConcert; i++) {
 			ConcertProgresses c = GameData.Concerts [i];
 			if (c.ConcertId == concert.ConcertId) {
 				//concert is in data
-				foundConert = true;
+				foundConcert = true;
 				
 				bool foundInstrument = false;
 				for (int j = 0; j < concert.ListOfInstruments.Count && !foundInstrument; j++) {
@@ -215,7 +215,7 @@ public class GameDataManager {
 	/// Concerts with starsToUnlock of 0 or less, and ids not in Body, count as unlocked.
 	/// </summary>
 	public bool isConcertUnlocked (int concertId) {
-		bool differed = true;
+		bool unlocked = true;
 		List<Concert> concerts = Global.Get().Body.Concerts;
 		bool found = false;
 		for (int i = 0; i < concerts.Count && !found; i++) {
@@ -223,11 +223,11 @@ public class GameDataManager {
 				//concerto trovato
 				found = true;
 				if (concerts [i].starsToUnlock > 0 && GameData.unlockedTracks.IndexOf(concertId) < 0) {
-					differed = false;
+					unlocked = false;
 				}
 			}
 		}
-		return differed;
+		return unlocked;
 	}
 
 	public void Save () {

@@ -229,7 +229,7 @@ public class GameManager: MonoBehaviour
         hideScoreBoard();
         if(Global.Get().hasLevel(thisLevelIndex))
         {
-            thisLevelEntity = Global.Get().loadLevelWithName(thisLevelIndex);
+            thisLevelEntity = Global.Get().loadLevelAtIndex(thisLevelIndex);
 
             // launchTutorial is handed in as the callback, so each round runs demo, countdown,
             // play, gameSessionFinished, and this method again.

@@ -166,7 +166,7 @@ public class Global : MonoBehaviour {
         return false;
     }
 
-    public Entity.InstrumentLevel loadLevelWithName(int levelIndex) {
+    public Entity.InstrumentLevel loadLevelAtIndex(int levelIndex) {
 
         Entity.InstrumentLevel result = null;
 
@@ -182,16 +182,16 @@ public class Global : MonoBehaviour {
                 result = this.loadJsonData<InstrumentLevel>(level.JsonFilenames[0]);
             } else if(level.JsonFilenames.Count > 1) {
                 // teoricamente da mergiare in caso di piu filenames
-                List<InstrumentLevel> levelsArrangeForAscii = new List<InstrumentLevel>();
+                List<InstrumentLevel> levels = new List<InstrumentLevel>();
 
                 foreach (string filename in level.JsonFilenames)
                 {
-                    levelsArrangeForAscii.Add (this.loadJsonData<InstrumentLevel>(filename));    
+                    levels.Add (this.loadJsonData<InstrumentLevel>(filename));    
                 }
 
                 // mergia
-                result = levelsArrangeForAscii[0];
-                result.Score = TimelineHelper.MergeScores(levelsArrangeForAscii);
+                result = levels[0];
+                result.Score = TimelineHelper.MergeScores(levels);
             }
         }
 

@@ -169,9 +169,9 @@ public class LocalizationManager
 	private string getMultiTranslationForKey (string key)
 	{
 		Regex regex = new Regex ("£(.*?)£");
-		MatchCollection mathes = regex.Matches (key);
+		MatchCollection matches = regex.Matches (key);
 
-		foreach (Match m in mathes) {
+		foreach (Match m in matches) {
 			string value = m.Value.Remove(0,1);
 			value = value.Remove(value.Length - 1);
 

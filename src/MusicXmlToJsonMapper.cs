@@ -25,10 +25,10 @@ public class MusicXmlToJsonMapper : MonoBehaviour {
         level.LevelName =               this.LevelName;
         level.Id =                      this.LevelId;
         // JsonFilenames is left unset, so the written level holds only name, id and score.
-        level.Score =                   this.ExctractEntityScore(Input_XmlFilename);
-        string testData =               JsonMapper.ToJson(level);
+        level.Score =                   this.ExtractEntityScore(Input_XmlFilename);
+        string levelJson =              JsonMapper.ToJson(level);
         StreamWriter writer =           File.CreateText(rootPath + Output_JsonFilename);
-        writer.WriteLine(testData);
+        writer.WriteLine(levelJson);
         writer.Close();
     }
 
@@ -36,14 +36,14 @@ public class MusicXmlToJsonMapper : MonoBehaviour {
     /// Reads via Resources.Load, so filename is relative to a Resources folder and has no
     /// extension; a missing asset throws on textAsset.text.
     /// </summary>
-    public List<ScoreItem> ExctractEntityScore(string filename) {
+    public List<ScoreItem> ExtractEntityScore(string filename) {
 
         List<ScoreItem> result =        new List<ScoreItem>();
 
         TextAsset textAsset =           (TextAsset)Resources.Load(filename);
-        string jsonSting =              textAsset.text;
+        string jsonString =             textAsset.text;
 
-        MusicXML musicXML =             JsonMapper.ToObject<MusicXML>(jsonSting);
+        MusicXML musicXML =             JsonMapper.ToObject<MusicXML>(jsonString);
         int divisions = 1;
         double timeDuration = 1;
         double measureScale = 1;
@@ -94,6 +94,6 @@ public class MusicXmlToJsonMapper : MonoBehaviour {
         }
 
         return result;
-    } // ExctractEntityScore
+    } // ExtractEntityScore
 
 }

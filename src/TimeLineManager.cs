@@ -34,7 +34,7 @@ public class TimeLineManager : MonoBehaviour {
     public RectTransform timelineRegion, startRegion, playingRegion , endRegion;
 
     Entity.InstrumentLevel currentTimeline;
-    Entity.Audio introAudio, backgroundTrace;
+    Entity.Audio introAudio, backgroundTrack;
     List<Note_Behaviour> ontheFlyNotes, playableNotes, playedNotes;
     List<ChordContainer_Behaviour> containers;
     /* Chords extracted from the timeline file */
@@ -236,7 +236,7 @@ public class TimeLineManager : MonoBehaviour {
 
         this.currentTimeline = timeline;
         this.introAudio = intro;
-        this.backgroundTrace = background;
+        this.backgroundTrack = background;
 
 
         int i = 0;
@@ -410,7 +410,7 @@ public class TimeLineManager : MonoBehaviour {
         this.PlayIntroAudioDelegate(this.introAudio.Clip(), Delay_x + safety_delay);
         // The background starts when the first chord reaches the perfect point, T_zero after the
         // chords begin moving.
-        this.PlayBackgroundAudioDelegate(this.backgroundTrace.Clip(), Delay_y + T_zero + safety_delay);
+        this.PlayBackgroundAudioDelegate(this.backgroundTrack.Clip(), Delay_y + T_zero + safety_delay);
 
         /* Schedule all the notes. First chord happen at the first beat */
         foreach (ChordContainer_Behaviour container in this.containers)

@@ -64,6 +64,6 @@ namespace Entity
             this.ColorHex = iValueR.ToString("X2") + iValueG.ToString("X2") + iValueB.ToString("X2");
         }
 
-    }//coloe class
+    }//color class
 
 }
