@@ -42,6 +42,6 @@ public class AnalyticsManager : MonoBehaviour
   /// The AnalyticsResult is not checked, so a failed send is silent.
   /// </summary>
   public void trackAnalytics (string name, Dictionary<string, object> parameters = null) {
-    AnalyticsResult analyticsResult = Analytics.CustomEvent(name, parameters);
+    Analytics.CustomEvent(name, parameters);
   }
 }

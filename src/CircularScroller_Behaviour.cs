@@ -112,7 +112,7 @@ public class CircularScroller_Behaviour : MonoBehaviour, IBeginDragHandler, IDra
             }
             //	instantiate here
 
-            GameObject instantiatedItem = (GameObject) Instantiate(originalItems[i % originalItems.Count].gameObject);
+            GameObject instantiatedItem = Instantiate(originalItems[i % originalItems.Count].gameObject);
             instantiatedItem.transform.SetParent(Content.transform);
             instantiatedItem.name = i.ToString() + " - " + originalItems[i % originalItems.Count].gameObject.name;
 
@@ -316,44 +316,41 @@ public class CircularScroller_Behaviour : MonoBehaviour, IBeginDragHandler, IDra
 
         Debug.Log(item.gameObject.name + " to size " + size.x.ToString());
 
-        int _currentItemIndexX = _currentItemIndex;
         for(int i = 0; i < visibleItems.Count; i++) {
             if(visibleItems[i].GetComponent<RectTransform>().localPosition.x < item.GetComponent<RectTransform>().localPosition.x) {
                 float newPos = 0;
-                if (_currentItemIndexX > i)
+                if (_currentItemIndex > i)
                 {
                     // The central half-width plus one half-width, plus whole widths: one slot away
                     // lands at 350 + 225 = 575.
-                    newPos = _centralItemSize / 2 + _otherItemSize / 2 + (Mathf.Abs(_currentItemIndexX - i) - 1) * _otherItemSize;
+                    newPos = _centralItemSize / 2 + _otherItemSize / 2 + (Mathf.Abs(_currentItemIndex - i) - 1) * _otherItemSize;
 
                 }
-                else if(_currentItemIndexX < i)
+                else if(_currentItemIndex < i)
                 {
                     // Wrapped distance: the item lies left on screen but after the target in the
                     // list, so the distance runs around the end of the list.
-                    newPos = _centralItemSize / 2 + _otherItemSize / 2 + (Mathf.Abs(_currentItemIndexX + (visibleItems.Count - i)) - 1) * _otherItemSize;
+                    newPos = _centralItemSize / 2 + _otherItemSize / 2 + (Mathf.Abs(_currentItemIndex + (visibleItems.Count - i)) - 1) * _otherItemSize;
                 }
 
                 newPos *= -1;
                 visibleItems[i].GetComponent<RectTransform>().DOLocalMoveX(newPos, 0.5f, false).SetEase(Ease.InOutCubic);
 
-                Vector2 itemSize = visibleItems[i].GetComponent<RectTransform>().sizeDelta;
                 size.x = _otherItemSize;
                 visibleItems[i].GetComponent<RectTransform>().DOSizeDelta(size, 0.5f, false).SetEase(Ease.InOutCubic);
             } else if(visibleItems[i].GetComponent<RectTransform>().localPosition.x > item.GetComponent<RectTransform>().localPosition.x) {
                 float newPos = 0;
-                if (_currentItemIndexX < i)
+                if (_currentItemIndex < i)
                 {
-                    newPos = _centralItemSize / 2 + _otherItemSize / 2 + (Mathf.Abs(i - _currentItemIndexX) - 1) * _otherItemSize;
+                    newPos = _centralItemSize / 2 + _otherItemSize / 2 + (Mathf.Abs(i - _currentItemIndex) - 1) * _otherItemSize;
                 }
-                else if (_currentItemIndexX > i)
+                else if (_currentItemIndex > i)
                 {
-                    newPos = _centralItemSize / 2 + _otherItemSize / 2 + (Mathf.Abs(i + (visibleItems.Count - _currentItemIndexX)) - 1) * _otherItemSize;
+                    newPos = _centralItemSize / 2 + _otherItemSize / 2 + (Mathf.Abs(i + (visibleItems.Count - _currentItemIndex)) - 1) * _otherItemSize;
                 }
 
                 visibleItems[i].GetComponent<RectTransform>().DOLocalMoveX(newPos, 0.5f, false).SetEase(Ease.InOutCubic);
 
-                Vector2 itemSize = visibleItems[i].GetComponent<RectTransform>().sizeDelta;
                 size.x = _otherItemSize;
                 visibleItems[i].GetComponent<RectTransform>().DOSizeDelta(size, 0.5f, false).SetEase(Ease.InOutCubic);
             }

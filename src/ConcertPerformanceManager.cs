@@ -38,7 +38,7 @@ public class ConcertPerformanceManager : MonoBehaviour {
     BackgroundImage.sprite = Global.Get().currentConcert.ConcertPerformanceBackgroundImage.Image("Graphics/");
 
     foreach (Entity.Sprite concertImage in Global.Get().currentConcert.ConcertPerformanceImages) {
-			GameObject imageObject = concertImage.FullObject(AnimationsArea.transform, String.Empty, "Graphics/");
+			concertImage.FullObject(AnimationsArea.transform, String.Empty, "Graphics/");
 		}
     foreach (SpineUIAnimation spineAnimation in Global.Get().currentConcert.ConcertPerformanceAnimations) {
       GameObject animationObject = Instantiate(Resources.Load("Prefabs/SpineAnimation") as GameObject);

@@ -55,7 +55,7 @@ public class ConcertSelectionManager : MonoBehaviour {
 
 		for(int i = 0; i < concerts.Count; i++) {
 			Concert concert = concerts[i];
-			GameObject go = Instantiate(buttonPrefab) as GameObject;
+			GameObject go = Instantiate(buttonPrefab);
 			go.name = "ConcertButton-" + concert.ConcertId;
       go.GetComponent<ConcertButton_Behaviour>().InitWithData(concert);
       Scroller.AddItem(go, go.GetComponent<ConcertButton_Behaviour>().onFocusGained, go.GetComponent<ConcertButton_Behaviour>().onFocusLost);

@@ -129,8 +129,7 @@ public class GameDataManager {
 	}
 
 	public int getNumberOfStars (Concert concert, Instruments instrument) {
-		int stars = getNumberOfStars (getScore (concert, instrument));
-		return stars;
+		return getNumberOfStars (getScore (concert, instrument));
 	}
 
 	public int getNumberOfStarsForConcert (Concert concert) {

@@ -79,7 +79,7 @@ public class Global : MonoBehaviour {
             if (m_Instance == null)
 			{
 
-				GameObject gameObject = Instantiate(Resources.Load ("Prefabs/Global") as GameObject) as GameObject;
+				GameObject gameObject = Instantiate(Resources.Load ("Prefabs/Global") as GameObject);
 				m_Instance = gameObject.GetComponent<Global >();
 			} 
 			// Init runs only when the instance was first looked up, so a Global placed in the

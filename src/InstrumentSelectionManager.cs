@@ -50,7 +50,7 @@ public class InstrumentSelectionManager : MonoBehaviour
 				// a check.
 				if (currentInstrument.MenuImages != null) {
 					foreach (Entity.Sprite sprite in currentInstrument.MenuImages) {
-						GameObject spriteGameObject = sprite.FullObject (currentButton.instrumentsContainer.transform, string.Empty, "Graphics/");
+						sprite.FullObject (currentButton.instrumentsContainer.transform, string.Empty, "Graphics/");
 					}
 				}
 

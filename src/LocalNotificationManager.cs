@@ -67,10 +67,10 @@ public class LocalNotificationManager:MonoBehaviour
 		var localNotificationMessage2 = LocalizationManager.getInstance ().getTranslationForIdLocalization (keysList [1]);
 		var localNotificationMessage3 = LocalizationManager.getInstance ().getTranslationForIdLocalization (keysList [2]);
 		// Delays are 864000, 1728000 and 3456000 seconds, i.e. 10, 20 and 40 days after this call.
-		var identifier1 = SA.Common.Pattern.Singleton<UM_NotificationController>.Instance.ScheduleLocalNotification (K_LOCALNOT_TITLE, localNotificationMessage1, 864000);
+		SA.Common.Pattern.Singleton<UM_NotificationController>.Instance.ScheduleLocalNotification (K_LOCALNOT_TITLE, localNotificationMessage1, 864000);
 
-		var identifier2 = SA.Common.Pattern.Singleton<UM_NotificationController>.Instance.ScheduleLocalNotification (K_LOCALNOT_TITLE, localNotificationMessage2, 1728000);
+		SA.Common.Pattern.Singleton<UM_NotificationController>.Instance.ScheduleLocalNotification (K_LOCALNOT_TITLE, localNotificationMessage2, 1728000);
 
-		var identifier3 = SA.Common.Pattern.Singleton<UM_NotificationController>.Instance.ScheduleLocalNotification (K_LOCALNOT_TITLE, localNotificationMessage3, 3456000);
+		SA.Common.Pattern.Singleton<UM_NotificationController>.Instance.ScheduleLocalNotification (K_LOCALNOT_TITLE, localNotificationMessage3, 3456000);
 	}
 }

@@ -59,7 +59,7 @@ public class ScoreKeepingManager : MonoBehaviour {
         {            
             // A hit adds an equal share of 100, so with 20 notes each hit adds 5 and hitting all
             // notes gives exactly 100.
-            currentScore += 100f / (float)notesInLevel;
+            currentScore += 100f / notesInLevel;
 
             // Stopping the running flash first keeps an older coroutine from hiding the image a
             // new flash just showed.
@@ -73,7 +73,7 @@ public class ScoreKeepingManager : MonoBehaviour {
 
             // A wrong note costs half a hit's share: 2.5 with 20 notes. The score can go below
             // zero.
-            currentScore -= 100f / (float)notesInLevel * 0.5f;
+            currentScore -= 100f / notesInLevel * 0.5f;
 
             if (negativeFeedbackImage_coroutine != null) StopCoroutine(negativeFeedbackImage_coroutine);
 
@@ -158,6 +158,6 @@ public class ScoreKeepingManager : MonoBehaviour {
         }
 
         // Integer average rounded down: scores 72 and 81 give 76.
-        return (int)Math.Floor((double)score / (double)levelScore.Count);
+        return (int)Math.Floor((double)score / levelScore.Count);
     }
 }

@@ -53,9 +53,9 @@ namespace Entity
         public void setColorHex(UnityEngine.Color color) {
             Color32 color32 = color;
 
-            int iValueR = (int)color32.r;
-            int iValueG = (int)color32.g;
-            int iValueB = (int)color32.b;
+            int iValueR = color32.r;
+            int iValueG = color32.g;
+            int iValueB = color32.b;
 
             Debug.Log("color32: " + color32.ToString());
             Debug.Log("INT VALUE: " + iValueR.ToString() + " - " + iValueG.ToString() + " - " + iValueB.ToString());
