@@ -148,13 +148,13 @@ public class TimeLineManager : MonoBehaviour {
         {
             // Harder levels narrow the playing zone: 240, 170, then 100 wide. Other values keep
             // the prefab size.
-            case 0:
+            case (int)GameDataManager.Difficulty_Level.DIFFICULTY_EASY:
                 this.playingRegion.sizeDelta = new Vector2(240, 0);
                 break;
-            case 1:
+            case (int)GameDataManager.Difficulty_Level.DIFFICULTY_MEDIUM:
                 this.playingRegion.sizeDelta = new Vector2(170, 0);
                 break;
-            case 2:
+            case (int)GameDataManager.Difficulty_Level.DIFFICULTY_HARD:
                 this.playingRegion.sizeDelta = new Vector2(100, 0);
                 break;
         }
